@@ -1,0 +1,12 @@
+namespace Ixdador.Interfaces
+{
+    /// <summary>
+    /// Режимы множественности значений атрибута.
+    /// </summary>
+    public enum MultiValueModes
+    {
+        mvmSingleValue,
+        mvmMultipleValues,
+        mvmMultipleLangs
+    }
+}
