@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using Ixdador.Interfaces;
 using Lanrinix.IxdadorConnector.Classes;
 using Lanrinix.IxdadorConnector.Interfaces;
 using Xunit;
@@ -70,6 +71,7 @@ namespace Ixdador.Tests
             Assert.True(children[2].IsAbstract);
             Assert.False(children[0].IsAbstract);
             Assert.True(children[0].Parent.SameAs(document));
+            Assert.Contains(4, MetaDataHelper.GetObjectTypeChildrenID(1));
             Assert.True(session.GetObjectMetaInfo(ServerFixture.DrawingType).SameAs(children[0]));
 
             IObjectMetaInfo drawing = children[0];

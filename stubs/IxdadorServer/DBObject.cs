@@ -34,7 +34,7 @@ namespace IxdadorServer
         /// </summary>
         public Object[] GetValuesByGuid(Guid attributeGuid, bool throwIfNotFound)
         {
-            DataRow vAttribute = FindAttributeType(attributeGuid);
+            DataRow vAttribute = UserSession.FindRow(mData, "AttributeTypes", "Guid", attributeGuid);
             if (vAttribute == null)
             {
                 if (throwIfNotFound)
@@ -54,15 +54,7 @@ namespace IxdadorServer
 
         public IDBAttribute GetAttributeByGuid(Guid attributeGuid)
         {
-            return FindAttributeType(attributeGuid) == null ? null : new DBAttribute(mData, this, attributeGuid);
-        }
-
-        private DataRow FindAttributeType(Guid anAttributeGuid)
-        {
-            foreach (DataRow vRow in mData.Tables["AttributeTypes"].Rows)
-                if (vRow["Guid"].Equals(anAttributeGuid))
-                    return vRow;
-            return null;
+            return UserSession.FindRow(mData, "AttributeTypes", "Guid", attributeGuid) == null ? null : new DBAttribute(mData, this, attributeGuid);
         }
 
         private static Object ToValue(FieldTypes aFieldType, String aText)

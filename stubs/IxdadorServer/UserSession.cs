@@ -85,7 +85,7 @@ namespace IxdadorServer
 
         public IDBAttributeType GetAttributeType(Guid attributeGuid)
         {
-            DataRow vRow = FindRow("AttributeTypes", "Guid", attributeGuid);
+            DataRow vRow = FindRow(mData, "AttributeTypes", "Guid", attributeGuid);
             return vRow == null ? null : new DBAttributeType((MultiValueModes)vRow["MultipleValued"]);
         }
 
@@ -96,7 +96,7 @@ namespace IxdadorServer
 
         public IDBObject GetObjectByID(Guid objectGuid, bool throwIfNotFound)
         {
-            DataRow vRow = FindRow("Objects", "Guid", objectGuid);
+            DataRow vRow = FindRow(mData, "Objects", "Guid", objectGuid);
             if (vRow == null && throwIfNotFound)
                 throw new ArgumentException(String.Format("Объект {0} не найден.", objectGuid));
             return vRow == null ? null : new DBObject(mData, vRow);
@@ -109,7 +109,7 @@ namespace IxdadorServer
 
         public QuickObjectInfo GetObjectInfo(Int64 versionId)
         {
-            return new QuickObjectInfo { ID = (Guid)FindRow("Objects", "VersionID", versionId)["Guid"] };
+            return new QuickObjectInfo { ID = (Guid)FindRow(mData, "Objects", "VersionID", versionId)["Guid"] };
         }
 
         public IMSObjectType GetObjectType(Int32 typeId)
@@ -117,9 +117,12 @@ namespace IxdadorServer
             return MetaDataHelper.GetObjectType(typeId);
         }
 
-        private DataRow FindRow(String aTableName, String aColumn, Object aValue)
+        /// <summary>
+        /// The first row of the table whose column holds the value, or null.
+        /// </summary>
+        internal static DataRow FindRow(DataSet aData, String aTableName, String aColumn, Object aValue)
         {
-            foreach (DataRow vRow in mData.Tables[aTableName].Rows)
+            foreach (DataRow vRow in aData.Tables[aTableName].Rows)
                 if (vRow[aColumn].Equals(aValue))
                     return vRow;
             return null;

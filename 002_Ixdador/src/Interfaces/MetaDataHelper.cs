@@ -29,15 +29,7 @@ namespace Ixdador.Interfaces
         /// </summary>
         public static IMSObjectType GetObjectType(Guid typeGuid)
         {
-            foreach (DataRow row in mMetadata.Tables["ObjectTypes"].Rows)
-            {
-                if (typeGuid.Equals(row["Guid"]))
-                {
-                    return new ObjectType(row);
-                }
-            }
-
-            throw new ArgumentException(String.Format("Тип объекта {0} не найден.", typeGuid));
+            return new ObjectType(FindRow("ObjectTypes", "Guid", typeGuid));
         }
 
         /// <summary>
@@ -121,7 +113,7 @@ namespace Ixdador.Interfaces
             return (Guid)FindRow("AttributeTypes", "AttributeID", attributeId)["Guid"];
         }
 
-        private static DataRow FindRow(String tableName, String idColumn, Int32 id)
+        private static DataRow FindRow(String tableName, String idColumn, Object id)
         {
             foreach (DataRow row in mMetadata.Tables[tableName].Rows)
             {
