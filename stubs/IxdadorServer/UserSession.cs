@@ -102,6 +102,9 @@ namespace IxdadorServer
             return vRow == null ? null : new DBObject(mData, vRow);
         }
 
+        /// <summary>
+        /// The stand-in keeps one version of each object, so that version is the base one.
+        /// </summary>
         public IDBObject GetObjectBaseVersionByID(Guid objectGuid, bool throwIfNotFound)
         {
             return GetObjectByID(objectGuid, throwIfNotFound);
