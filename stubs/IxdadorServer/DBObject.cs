@@ -104,7 +104,7 @@ namespace IxdadorServer
         public BlobInformation OpenBlob(Int32 blockSize)
         {
             Int64 vBlobID = (Int64)mObject.GetValuesByGuid(mAttributeGuid, true)[Index];
-            DataRow vFile = mData.Tables["Files"].Select("BlobID = " + vBlobID)[0];
+            DataRow vFile = UserSession.FindRow(mData, "Files", "BlobID", vBlobID);
             byte[] vContent = (byte[])vFile["Content"];
             bool vPacked = (bool)vFile["Packed"];
 

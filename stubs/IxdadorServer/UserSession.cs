@@ -77,7 +77,7 @@ namespace IxdadorServer
             List<RoleProperties> vRoles = new List<RoleProperties>();
             foreach (DataRow vUserRole in mData.Tables["UserRoles"].Select("UserID = " + userId))
             {
-                DataRow vRole = mData.Tables["Roles"].Select("RoleID = " + vUserRole["RoleID"])[0];
+                DataRow vRole = FindRow(mData, "Roles", "RoleID", vUserRole["RoleID"]);
                 vRoles.Add(new RoleProperties { RoleID = (Int64)vRole["RoleID"], RoleName = (String)vRole["RoleName"] });
             }
             return vRoles.ToArray();
