@@ -80,6 +80,8 @@ namespace Ixdador.Tests
             Assert.Equal(new[] { "data", "sub", "file.txt" }, parts.GetRange(1, 3));
             Assert.Equal(Path.GetPathRoot("/data").TrimEnd('/'), parts[0]);
             Assert.Equal(new[] { "a", "", "b" }, PathUtils.SplitPath("a//b"));
+            var share = PathUtils.SplitPath("//srv/share/dir/file.txt");
+            Assert.DoesNotContain("", share.GetRange(1, share.Count - 1));
         }
 
         [Fact]
@@ -171,6 +173,7 @@ namespace Ixdador.Tests
             public readonly SettingsCell<string> Folder = new SettingsCell<string>();
             public readonly SettingsCell<string> Archive = new SettingsCell<string>();
             public int Saves;
+            public int SaveMillis;
 
             public FolderSettings()
             {
@@ -180,7 +183,7 @@ namespace Ixdador.Tests
 
             public override string HowToEditSettings() { return "test"; }
             public override void Load() { }
-            public override void Save() { Interlocked.Increment(ref Saves); }
+            public override void Save() { Interlocked.Increment(ref Saves); Thread.Sleep(SaveMillis); }
         }
 
         [Fact]
@@ -226,6 +229,13 @@ namespace Ixdador.Tests
             settings.SaveInBackground();
             Thread.Sleep(3500);
             Assert.Equal(2, settings.Saves);
+
+            settings.SaveMillis = 1500;
+            settings.SaveInBackground();
+            Thread.Sleep(2500);
+            settings.SaveInBackground();
+            Thread.Sleep(4500);
+            Assert.Equal(4, settings.Saves);
         }
     }
 

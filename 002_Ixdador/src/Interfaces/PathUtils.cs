@@ -323,7 +323,7 @@ namespace Ixdador.Interfaces
 
             // With the trailing separator removed, "C:\Data\" and "C:\Data" give the same prefix
             // length; the root "C:\" becomes "C:".
-            if (locationPath[lastPos] == Path.DirectorySeparatorChar || locationPath[lastPos] == Path.PathSeparator)
+            if (locationPath[lastPos] == Path.DirectorySeparatorChar || locationPath[lastPos] == Path.AltDirectorySeparatorChar)
             {
                 locationPath = locationPath.Remove(lastPos, 1);
             }
@@ -525,6 +525,13 @@ namespace Ixdador.Interfaces
 
                 parts.Add(pathRoot);
                 path = path.Remove(0, charsDeleted);
+
+                // A UNC root such as "\\srv\share" has no trailing separator, so the one after it
+                // is cut here: "\\srv\share\a\b" gives ["\\srv\share", "a", "b"].
+                if (path.Length > 0 && Array.IndexOf(separatorChars, path[0]) >= 0)
+                {
+                    path = path.Remove(0, 1);
+                }
             }
 
             if (path.Length > 0)

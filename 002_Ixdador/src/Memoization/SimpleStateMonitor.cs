@@ -24,7 +24,7 @@ namespace Ixdador.Memoization
 			// Swaps 0 for 1 and returns the old value, so the first update of a monitor created
 			// without state only marks the state present, and every later update bumps seqNum.
 			if( Interlocked.CompareExchange( ref latest, NO_WRITERS, NEED_UPDATE ) == NO_WRITERS ) {
-				++seqNum;
+				Interlocked.Increment( ref seqNum );
 			}
 		}
 

@@ -8,7 +8,8 @@ namespace Ixdador.Settings
     public abstract class PersistentSettingsObject : SettingsObject
     {
         /// <summary>
-        /// 0 means idle; 1 means a save is queued or running.
+        /// 0 means idle; 1 means a save is queued, or asked for again while one runs; 2 means a
+        /// save is running.
         /// </summary>
         private int saveState;
 
@@ -31,13 +32,13 @@ namespace Ixdador.Settings
             // для повторных запросов на сохранение; признак запланированного сохранения
             // устанавливается атомарно через Interlocked.
 
-            int count = Interlocked.CompareExchange(ref saveState, 1, 0);
+            int count = Interlocked.Exchange(ref saveState, 1);
 
             // если сохранение еще не запланировано, то создаем "рабочего", который выполнит асинхронное сохранение
             if (count == 0)
             {
-                // Only the caller that switched the state from 0 to 1 queues a worker; other calls
-                // do nothing.
+                // Only the caller that switched the state from 0 to 1 queues a worker; a call made
+                // while Save runs leaves 1 behind, and the worker then queues itself again.
                 ThreadPool.QueueUserWorkItem(SaveWorker);
             }
         }
@@ -51,8 +52,9 @@ namespace Ixdador.Settings
             try
             {
                 // The 2000 ms wait folds requests arriving in that window into one Save. Requests
-                // made before the state is reset queue nothing new.
+                // made while Save runs set the state back to 1.
                 Thread.Sleep(2000);
+                Interlocked.Exchange(ref saveState, 2);
 
                 this.Save();
             }
@@ -62,8 +64,12 @@ namespace Ixdador.Settings
             }
             finally
             {
-                // и, наконец, обнуляем состояние сохранения, чтобы позволить дальнейшее сохранение
-                Interlocked.Exchange(ref saveState, 0);
+                // и, наконец, обнуляем состояние сохранения, чтобы позволить дальнейшее сохранение;
+                // a request made during Save gets a new worker, so its change is saved too.
+                if (Interlocked.CompareExchange(ref saveState, 0, 2) != 2)
+                {
+                    ThreadPool.QueueUserWorkItem(SaveWorker);
+                }
             }
         }
     }
