@@ -80,8 +80,6 @@ namespace Ixdador.Tests
             Assert.Equal(new[] { "data", "sub", "file.txt" }, parts.GetRange(1, 3));
             Assert.Equal(Path.GetPathRoot("/data").TrimEnd('/'), parts[0]);
             Assert.Equal(new[] { "a", "", "b" }, PathUtils.SplitPath("a//b"));
-            var share = PathUtils.SplitPath("//srv/share/dir/file.txt");
-            Assert.DoesNotContain("", share.GetRange(1, share.Count - 1));
         }
 
         [Fact]

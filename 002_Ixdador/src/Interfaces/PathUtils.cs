@@ -522,16 +522,15 @@ namespace Ixdador.Interfaces
                 {
                     pathRoot = pathRoot.Remove(pathRoot.Length - 1, 1);
                 }
+                // A UNC root such as "\\srv\share" has no trailing separator, so the one after it
+                // is counted here: "\\srv\share\a\b" gives ["\\srv\share", "a", "b"].
+                else if (path.Length > charsDeleted && Array.IndexOf(separatorChars, path[charsDeleted]) >= 0)
+                {
+                    charsDeleted++;
+                }
 
                 parts.Add(pathRoot);
                 path = path.Remove(0, charsDeleted);
-
-                // A UNC root such as "\\srv\share" has no trailing separator, so the one after it
-                // is cut here: "\\srv\share\a\b" gives ["\\srv\share", "a", "b"].
-                if (path.Length > 0 && Array.IndexOf(separatorChars, path[0]) >= 0)
-                {
-                    path = path.Remove(0, 1);
-                }
             }
 
             if (path.Length > 0)
