@@ -17,7 +17,7 @@ namespace Lanrinix.IxdadorConnector.Classes
         private const Int32 cBlobBlockSize = 1;
 
         private Int32 mValueIndex;
-        private IIxdadorAttribute mAttribure;
+        private IIxdadorAttribute mAttribute;
         private IxdadorObject mObject;
         private BlobInformation mBlobInfo;
         private bool mBlobInfoReaded;
@@ -27,7 +27,7 @@ namespace Lanrinix.IxdadorConnector.Classes
             : base()
         {
             mBlobInfoReaded = false;
-            mAttribure = anAttribute;
+            mAttribute = anAttribute;
             mObject = anObject;
             mValueIndex = aValueIndex;
         }
@@ -43,7 +43,7 @@ namespace Lanrinix.IxdadorConnector.Classes
             {
                 if (!mBlobInfoReaded)
                 {
-                    IBlobReader vBlobReader = mObject.GetAttributeBlobReaderByGuid(mAttribure.AttributeGuid, mValueIndex);
+                    IBlobReader vBlobReader = mObject.GetAttributeBlobReaderByGuid(mAttribute.AttributeGuid, mValueIndex);
                     mBlobInfo = vBlobReader.OpenBlob(cBlobBlockSize);
                     vBlobReader.CloseBlob();
                     mBlobInfoReaded = true;
@@ -60,12 +60,12 @@ namespace Lanrinix.IxdadorConnector.Classes
         {
             if (this.BlobInfo.ArcMethod == ArcMethods.amZLIB)
             {
-                int lbyteFromStream = -1;
+                int lendOfStream = -1;
 
-                Stream gzipMemoryStream = new MemoryStream(source);
+                Stream zlibMemoryStream = new MemoryStream(source);
                 try
                 {
-                    using (ZInputStream gzipInputStream = new ZInputStream(gzipMemoryStream))
+                    using (ZInputStream zlibInputStream = new ZInputStream(zlibMemoryStream))
                     {
                         Stream memoryStream = new MemoryStream();
                         try
@@ -74,7 +74,7 @@ namespace Lanrinix.IxdadorConnector.Classes
                             int lbyteRead = 0;
                             // Read returns -1 at end of stream and a byte value 0..255 otherwise,
                             // so the sentinel cannot clash with data.
-                            while (lbyteFromStream != (lbyteRead = gzipInputStream.Read()))
+                            while (lendOfStream != (lbyteRead = zlibInputStream.Read()))
                             {
                                 byte byteFromStream = (byte)lbyteRead;
                                 memoryStream.WriteByte(byteFromStream);
@@ -98,7 +98,7 @@ namespace Lanrinix.IxdadorConnector.Classes
                 }
                 finally 
                 {
-                    gzipMemoryStream.Close();
+                    zlibMemoryStream.Close();
                 }
             }
             else
@@ -114,7 +114,7 @@ namespace Lanrinix.IxdadorConnector.Classes
         /// </summary>
         public byte[] AsBytes()
         {
-            IBlobReader vBlobReader = mObject.GetAttributeBlobReaderByGuid(mAttribure.AttributeGuid, mValueIndex);
+            IBlobReader vBlobReader = mObject.GetAttributeBlobReaderByGuid(mAttribute.AttributeGuid, mValueIndex);
             vBlobReader.OpenBlob(0);
             try
             {

@@ -17,7 +17,7 @@ namespace Lanrinix.IxdadorConnector.Classes
         /// Russian column caption that must match the column name in the collection's DataTable
         /// exactly.
         /// </summary>
-        protected const string cVersionGuidFieldName = "Идентификатор версии объекта";
+        protected const string cVersionIdFieldName = "Идентификатор версии объекта";
         #endregion Protected constants
 
         #region Private fields
@@ -36,8 +36,8 @@ namespace Lanrinix.IxdadorConnector.Classes
         public IxdadorObject(IxdadorSession aSession, Guid aGuid)
             : base()
         {
-            IDBObject vo = aSession.UserSession.GetObjectByID(aGuid, true);
-            Init(aSession, aSession.GetObjectMetaInfo(vo.ObjectType), vo);
+            IDBObject vObject = aSession.UserSession.GetObjectByID(aGuid, true);
+            Init(aSession, aSession.GetObjectMetaInfo(vObject.ObjectType), vObject);
         }
 
         /// <summary>
@@ -47,18 +47,18 @@ namespace Lanrinix.IxdadorConnector.Classes
         public IxdadorObject(IxdadorCollection aCollection, Int32 anIndex)
             : base()
         {
-            Object vval = aCollection.DataTable.Rows[anIndex][cVersionGuidFieldName];
+            Object vVersionId = aCollection.DataTable.Rows[anIndex][cVersionIdFieldName];
             // Any non-Int64 value, including DBNull, means the row cannot be resolved and the
             // constructor throws.
-            if (vval is Int64)
+            if (vVersionId is Int64)
             {
-                QuickObjectInfo voi = aCollection.Session.UserSession.GetObjectInfo((Int64)vval);
-                IDBObject vo = aCollection.Session.UserSession.GetObjectBaseVersionByID(voi.ID, false);
-                Init(aCollection.Session, aCollection.MetaInfo, vo);
+                QuickObjectInfo vObjectInfo = aCollection.Session.UserSession.GetObjectInfo((Int64)vVersionId);
+                IDBObject vObject = aCollection.Session.UserSession.GetObjectBaseVersionByID(vObjectInfo.ID, false);
+                Init(aCollection.Session, aCollection.MetaInfo, vObject);
             }
             else
             {
-                throw new Exception(String.Format("Invalid column \"{0}\"", cVersionGuidFieldName));
+                throw new Exception(String.Format("Invalid column \"{0}\"", cVersionIdFieldName));
             }
         }
         #endregion Constructors

@@ -21,7 +21,7 @@ namespace Lanrinix.IxdadorConnector.Classes
     {
         #region Private fields
         private IUserSession mSession = null;
-        private String mTag = "";
+        private String mPassword = "";
         private String mServerURL = "";
         private String mLogin = "";
         #endregion Private fields
@@ -120,7 +120,7 @@ namespace Lanrinix.IxdadorConnector.Classes
         /// </summary>
         public Int64 Connect(String serverURL, String login, String password, Int64 roleId)
         {
-            mTag = "";
+            mPassword = "";
             mServerURL = "";
             mLogin = "";
             Disconnect();
@@ -132,14 +132,14 @@ namespace Lanrinix.IxdadorConnector.Classes
                 try
                 {
                     InitMetaDataHelper();
-                    mTag = password;
+                    mPassword = password;
                     mServerURL = serverURL;
                     mLogin = login;
                     return UserSession.SessionID;
                 }
                 catch (Exception exc)
                 {
-                    mTag = "";
+                    mPassword = "";
                     mServerURL = "";
                     mLogin = "";
                     throw exc;
@@ -260,7 +260,7 @@ namespace Lanrinix.IxdadorConnector.Classes
         {
             get
             {
-                return mTag;
+                return mPassword;
             }
         }
 

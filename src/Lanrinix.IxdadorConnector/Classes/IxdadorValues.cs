@@ -10,11 +10,11 @@ namespace Lanrinix.IxdadorConnector.Classes
   [ComVisible(false)]
   class IxdadorValues : IIxdadorValues
   {
-    private IIxdadorAttribute mAttribure;
+    private IIxdadorAttribute mAttribute;
     private IxdadorObject mObject;
     public IxdadorValues(IIxdadorAttribute anAttribute, IxdadorObject anObject)
     {
-      mAttribure = anAttribute;
+      mAttribute = anAttribute;
       mObject = anObject;
     }
 
@@ -24,7 +24,7 @@ namespace Lanrinix.IxdadorConnector.Classes
     {
       get
       {
-        return mAttribure;
+        return mAttribute;
       }
     }
 
@@ -42,14 +42,14 @@ namespace Lanrinix.IxdadorConnector.Classes
     /// </summary>
     public Boolean IsNull(Int32 valueIndex)
     {
-      return mAttribure == null || mObject == null || GetValue(valueIndex) == null;
+      return mAttribute == null || mObject == null || GetValue(valueIndex) == null;
     }
 
     protected Object GetValue(Int32 valueIndex)
     {
-      if (mAttribure != null && mObject != null)
+      if (mAttribute != null && mObject != null)
       {
-        Object[] aValues = mObject.GetAttributeValuesByGuid(mAttribure.AttributeGuid);
+        Object[] aValues = mObject.GetAttributeValuesByGuid(mAttribute.AttributeGuid);
         if (aValues != null)
           return aValues[valueIndex];
       }
@@ -124,9 +124,9 @@ namespace Lanrinix.IxdadorConnector.Classes
     {
       get
       {
-        if (mAttribure != null)
+        if (mAttribute != null)
         {
-          Object[] aValues = mObject.GetAttributeValuesByGuid(mAttribure.AttributeGuid);
+          Object[] aValues = mObject.GetAttributeValuesByGuid(mAttribute.AttributeGuid);
           if (aValues != null)
             return aValues.Length;
         }
