@@ -76,8 +76,7 @@ namespace Lanrinix.IxdadorConnector.Classes
                             // so the sentinel cannot clash with data.
                             while (lendOfStream != (lbyteRead = zlibInputStream.Read()))
                             {
-                                byte byteFromStream = (byte)lbyteRead;
-                                memoryStream.WriteByte(byteFromStream);
+                                memoryStream.WriteByte((byte)lbyteRead);
                                 lbyteCount += 1;
                             }
 

@@ -69,7 +69,7 @@ namespace Lanrinix.IxdadorConnector.Classes
         protected void Init(IxdadorSession aSession, IObjectMetaInfo aMetaInfo, IDBObject aObject)
         {
             if (aObject == null)
-                throw new Exception(String.Format("Invalid object"));
+                throw new Exception("Invalid object");
             mSession = aSession;
             mMetaInfo = aMetaInfo;
             mObject = aObject;
