@@ -235,7 +235,7 @@ namespace Ixdador.Interfaces
 
             // lockTaken ensures Monitor.Exit runs only if Enter actually acquired the lock.
             bool lockTaken = false;
-            int per;
+            int hash;
 
             // Обращение к объекту сравнения строк выполняется под монопольной блокировкой этого объекта
 
@@ -245,14 +245,14 @@ namespace Ixdador.Interfaces
                 // at a time.
                 Monitor.Enter(pathComparer, ref lockTaken);
 
-                per = pathComparer.GetHashCode(path);
+                hash = pathComparer.GetHashCode(path);
             }
             finally
             {
                 if (lockTaken) Monitor.Exit(pathComparer);
             }
 
-            return per;
+            return hash;
         }
 
 

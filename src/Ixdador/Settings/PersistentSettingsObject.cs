@@ -32,10 +32,10 @@ namespace Ixdador.Settings
             // для повторных запросов на сохранение; признак запланированного сохранения
             // устанавливается атомарно через Interlocked.
 
-            int count = Interlocked.Exchange(ref saveState, 1);
+            int previousState = Interlocked.Exchange(ref saveState, 1);
 
             // если сохранение еще не запланировано, то создаем "рабочего", который выполнит асинхронное сохранение
-            if (count == 0)
+            if (previousState == 0)
             {
                 // Only the caller that switched the state from 0 to 1 queues a worker; a call made
                 // while Save runs leaves 1 behind, and the worker then queues itself again.
@@ -46,7 +46,7 @@ namespace Ixdador.Settings
         /// <summary>
         /// Выполняет фоновое сохранение объекта.
         /// </summary>
-        private void SaveWorker(object state0)
+        private void SaveWorker(object state)
         {
             // The state is reset in finally, so a failing Save does not block later requests.
             try
